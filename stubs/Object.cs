@@ -206,12 +206,13 @@ namespace UnityEngine
             foreach (var b in Behaviours().Where(b => !b.started)) if (Active(b)) { b.started = true; b.Send("Start"); }
             foreach (var b in Behaviours().Where(b => b.started)) if (Active(b)) b.Send("Update");
 
-            var bodies = Live().Where(o => o.GetComponent<Rigidbody>() != null).ToList();
+            var live = objects.Where(o => o.activeInHierarchy).ToList();
+            var bodies = live.Where(o => o.GetComponent<Rigidbody>() != null).ToList();
             foreach (var o in bodies) o.transform.position += o.GetComponent<Rigidbody>().velocity * Time.deltaTime;
             var touching = new HashSet<(GameObject, GameObject)>();
             foreach (var a in bodies)
             {
-                foreach (var b in Live().Where(b => b != a && b.transform.parent == null && Vector3.Distance(a.transform.position, b.transform.position) < 1))
+                foreach (var b in live.Where(b => b != a && b.transform.parent == null && Vector3.Distance(a.transform.position, b.transform.position) < 1))
                 {
                     var pair = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     if (touching.Add(pair) && !contacts.Contains(pair))
@@ -245,8 +246,6 @@ namespace UnityEngine
             }
             foreach (var child in o.transform.children.ToList()) Wake(child.gameObject);
         }
-
-        static List<GameObject> Live() => objects.Where(o => o.activeInHierarchy).ToList();
 
         static List<MonoBehaviour> Behaviours() => objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
