@@ -9,7 +9,7 @@ public class LevelManager : MonoBehaviour
 {
     public enum LevelType {Endless, Boss}
     /// <summary>
-    /// Static handle read by EnemySpawner; set in Start, so it is null during other scripts' Awake.
+    /// Static handle read by EnemySpawner and Enemy; set in Awake, before any script's Start.
     /// </summary>
     public static LevelManager lm;
     public LevelType TipoNivel;
@@ -38,8 +38,8 @@ public class LevelManager : MonoBehaviour
     [Range(0, 1)]
     public float movementSpeedBoss;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake is called before any script's Start
+    void Awake()
     {
         if (lm == null)
         {
@@ -71,9 +71,9 @@ public class LevelManager : MonoBehaviour
                 // Winning needs more than 1000 points regardless of ScoreLimitForBoss.
                 if (score.CurrentValue > 1000)
                 {
-                    // Only raises MaxLevel when beating the highest unlocked level, so replaying
-                    // an older level never lowers it.
-                    if(PlayerPrefs.GetInt("MaxLevel") == GameManager.Instance.currentLevel)
+                    // Only raises MaxLevel when beating a level at or past it, so replaying an
+                    // older level never lowers it.
+                    if(PlayerPrefs.GetInt("MaxLevel") <= GameManager.Instance.currentLevel)
                     {
                         PlayerPrefs.SetInt("MaxLevel", GameManager.Instance.currentLevel+1);
                     }
@@ -107,5 +107,6 @@ public class LevelManager : MonoBehaviour
     {
         Boss.SetActive(true);
         BossLife.SetActive(true);
+        boss = true;
     }
 }

@@ -82,11 +82,12 @@ public class MenuManager : MonoBehaviour
 
         // The next level's number doubles as its scene build index.
         cargaNivel(GameManager.Instance.currentLevel + 1);
-        print("nivel : "+GameManager.Instance.currentLevel+1);
+        print("nivel : "+GameManager.Instance.currentLevel);
     }
     public void iniciarNivel()
     {
         GameManager.Instance.CambiarEstado(2);
+        GameManager.Instance.currentLevel = 1;
         SceneManager.LoadScene(1);
     }
     public void cargaNivel(int i)

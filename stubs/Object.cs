@@ -78,6 +78,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (gone) throw new InvalidOperationException(name + " has been destroyed");
             activeSelf = value;
             Engine.Wake(this);
         }

@@ -157,15 +157,16 @@ public class GameTests
     [Fact]
     public void BossLevelReleasesTheBossThenWinsAndUnlocksTheNextLevel()
     {
-        PlayerPrefs.SetInt("MaxLevel", 1);
-        GameManager.Instance.currentLevel = 1;
-        Load(1);
+        PlayerPrefs.SetInt("MaxLevel", 0);
+        Load(0, GameManager.Estado.Inicio);
+        Program.Do("click Play");
         LevelManager.lm.score.AddToScore(301);
         Engine.Frame();
         Assert.True(LevelManager.lm.Boss.activeSelf);
         Assert.True(LevelManager.lm.BossLife.activeSelf);
-        LevelManager.lm.score.AddToScore(700);
-        Engine.Run(0.04f);
+        LevelManager.lm.Boss.GetComponent<Enemy>().life = 1;
+        Program.Do("press jump");
+        Engine.Run(1.5f);
         Assert.Equal(0, Engine.scene);
         Assert.Equal(new[] { "Victory" }, Panels());
         Assert.Equal(2, PlayerPrefs.GetInt("MaxLevel"));
@@ -175,7 +176,7 @@ public class GameTests
     public void BossLevelNeedsMoreThanItsLimitsAndReplayKeepsMaxLevel()
     {
         PlayerPrefs.SetInt("MaxLevel", 2);
-        GameManager.Instance.currentLevel = 0;
+        GameManager.Instance.currentLevel = 1;
         Load(1);
         LevelManager.lm.score.AddToScore(300);
         Engine.Frame();
@@ -239,7 +240,6 @@ public class GameTests
         Program.Do("click Play");
         Assert.Equal(1, Engine.scene);
         Assert.Equal(GameManager.Estado.Juego, GameManager.Instance.estadoActual);
-        GameManager.Instance.currentLevel = 1;
         Load(0, GameManager.Estado.Derrota);
         Program.Do("click Retry");
         Assert.Equal(1, Engine.scene);
