@@ -53,7 +53,7 @@ public class LevelManager : MonoBehaviour
         // Escape abandons the run and goes back to the menu scene as Inicio.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            GameManager.Instance.CambiarEstado(1);
+            GameManager.Instance.CambiarEstado((int)GameManager.Estado.Inicio);
             SceneManager.LoadScene(0);
         }
         switch (TipoNivel)
@@ -77,7 +77,7 @@ public class LevelManager : MonoBehaviour
                     {
                         PlayerPrefs.SetInt("MaxLevel", GameManager.Instance.currentLevel+1);
                     }
-                    GameManager.Instance.CambiarEstado(4);
+                    GameManager.Instance.CambiarEstado((int)GameManager.Estado.Victoria);
                     SceneManager.LoadScene(0);
                     
                 }

@@ -86,13 +86,13 @@ public class MenuManager : MonoBehaviour
     }
     public void iniciarNivel()
     {
-        GameManager.Instance.CambiarEstado(2);
+        GameManager.Instance.CambiarEstado((int)GameManager.Estado.Juego);
         GameManager.Instance.currentLevel = 1;
         SceneManager.LoadScene(1);
     }
     public void cargaNivel(int i)
     {
-        GameManager.Instance.CambiarEstado(2);
+        GameManager.Instance.CambiarEstado((int)GameManager.Estado.Juego);
         GameManager.Instance.currentLevel = i;
         // Level numbers are used directly as scene build indices, so scene order must match level
         // order.

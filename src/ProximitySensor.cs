@@ -76,7 +76,7 @@ public class ProximitySensor : MonoBehaviour
         if (minDistance <= 0)
         {
             // Loads the menu scene as defeat, which shows menus[1].
-            GameManager.Instance.CambiarEstado(3);
+            GameManager.Instance.CambiarEstado((int)GameManager.Estado.Derrota);
             SceneManager.LoadScene(0);
         }
     }
