@@ -68,7 +68,7 @@ public class Enemy : MonoBehaviour{
                 // Integer percent of starting life, e.g. 3 of 4 left gives 75. Runs even on the
                 // killing hit, so the bar drops to 0 before the boss object is removed at frame
                 // end.
-                bossLife.value = (int) (((float) life / (float) _maxLife) * 100f);
+                bossLife.value = (int) (((float) life / _maxLife) * 100f);
             }
         }
     }

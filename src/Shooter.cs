@@ -25,7 +25,7 @@ public class Shooter : MonoBehaviour
                 projectile,
                 transform.position + transform.forward,
                 transform.rotation
-            ) as GameObject;
+            );
             if (!ball.GetComponent<Rigidbody>())
             {
                 // Adds a Rigidbody if the prefab lacks one so the force below has something to act
