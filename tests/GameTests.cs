@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job of the game, run through the scenes the start builds and the stand-in's frames.
+/// Each thing the game does, run through the scenes the start builds and the stand-in's frames.
 /// </summary>
 public class GameTests
 {
