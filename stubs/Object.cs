@@ -204,8 +204,9 @@ namespace UnityEngine
                 Time.timeSinceLevelLoad = 0;
                 scenes[index]();
             }
-            foreach (var b in Behaviours().Where(b => !b.started)) if (Active(b)) { b.started = true; b.Send("Start"); }
-            foreach (var b in Behaviours().Where(b => b.started)) if (Active(b)) b.Send("Update");
+            var behaviours = Behaviours();
+            foreach (var b in behaviours.Where(b => !b.started)) if (Active(b)) { b.started = true; b.Send("Start"); }
+            foreach (var b in behaviours.Where(b => b.started)) if (Active(b)) b.Send("Update");
 
             var live = objects.Where(o => o.activeInHierarchy).ToList();
             var bodies = live.Where(o => o.GetComponent<Rigidbody>() != null).ToList();
